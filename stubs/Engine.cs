@@ -227,7 +227,10 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i].collider, b = colliders[j].collider;
-                    if (!(colliders[i].body || colliders[j].body) || !a.Holds(b.transform.position, b.size) || !now.Add((a, b)) || touching.Contains((a, b)))
+                    if (!(colliders[i].body || colliders[j].body) || !a.Holds(b.transform.position, b.size))
+                        continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b)))
                         continue;
                     if (a.isTrigger || b.isTrigger)
                     {
