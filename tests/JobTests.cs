@@ -12,8 +12,7 @@ public class JobTests
 {
     private static MatchCollection Lines(string text, string pattern) => Regex.Matches(text, pattern, RegexOptions.Multiline);
 
-    private static string[] Texts(string screen, string name) =>
-        Lines(screen, "^ *" + Regex.Escape(name) + @" \(.*°: (.*)$").Select(m => m.Groups[1].Value).ToArray();
+    private static string[] Texts(string screen, string name) => Captures(screen, "^ *" + Regex.Escape(name) + @" \(.*°: (.*)$");
 
     private static string Text(string screen, string name) => Texts(screen, name).Single();
 
