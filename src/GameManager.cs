@@ -124,6 +124,7 @@ public class GameManager : MonoBehaviour
         // Targets created here are not in the queue until ReturnObj enqueues them after they
         // escape.
         GameObject newObj = Instantiate(targetPrefab);
+        newObj.transform.position = RanPos();
         RanDir(newObj);
         return newObj;      
     }
