@@ -5,12 +5,11 @@ public class FrequencyMove : MonoBehaviour
     public float speed;
     public float frequency;
     public float amplitude;
-    private Vector3 startPosition;
+    private Vector3 startVelocity;
 
     void Start()
     {
-        // Stores the initial velocity, not a position, as the base for the sway.
-        startPosition = GetComponent<Rigidbody2D>().linearVelocity;
+        startVelocity = GetComponent<Rigidbody2D>().linearVelocity;
         frequency = Random.Range(1, 1.5f);
         amplitude = Random.Range(.5f, 0.75f);
     }
@@ -19,8 +18,8 @@ public class FrequencyMove : MonoBehaviour
     {
         // The sideways offset swings by ±amplitude with a period of 2π/frequency, about 4.2 to 6.3
         // s.
-        float yOffset = Mathf.Sin(Time.time * frequency) * amplitude;
-        Vector2 newPosition = new Vector2(startPosition.x + yOffset, startPosition.y);
-        GetComponent<Rigidbody2D>().linearVelocity = newPosition * speed;
+        float xOffset = Mathf.Sin(Time.time * frequency) * amplitude;
+        Vector2 newVelocity = new Vector2(startVelocity.x + xOffset, startVelocity.y);
+        GetComponent<Rigidbody2D>().linearVelocity = newVelocity * speed;
     }
 }
