@@ -37,12 +37,12 @@ public class BubblePool : MonoBehaviour
     public GameObject GetObject()
     {
         // Linear scan, and the first inactive bubble found is used.
-        foreach (GameObject local in _pool)
+        foreach (GameObject bubble in _pool)
         {
-            if (!local.activeInHierarchy)
+            if (!bubble.activeInHierarchy)
             {
-                local.SetActive(true);
-                return local;
+                bubble.SetActive(true);
+                return bubble;
             }
         }
 
