@@ -10,8 +10,6 @@ public class MyPool
 
     GameObject tmp;
 
-    ReturnPooling returnPooling;
-
     public MyPool(GameObject pool)
     {
         gameObjectBase = pool;
@@ -30,8 +28,7 @@ public class MyPool
 
         tmp = GameObject.Instantiate(gameObjectBase);
         // Only new instances get ReturnPooling, which links each object back to this pool.
-        returnPooling = tmp.AddComponent<ReturnPooling>();
-        returnPooling.Pool = this;
+        tmp.AddComponent<ReturnPooling>().Pool = this;
         return tmp;
     }
 
