@@ -53,13 +53,13 @@ public class Shooting : MonoBehaviour
     {
         for(int i = 0; i < numberOfBullet; i++)
         {
-            GameObject b = ObjectPoolManager.Instance.Get(_bulletPrefabs);
+            GameObject bullet = ObjectPoolManager.Instance.Get(_bulletPrefabs);
             // Random.Range with int arguments excludes the max, so the x offset is only -1 or 0,
             // and i/2 is integer division: 0, 0, 1, 1, 2...
-            b.transform.position = new Vector3(firePos.position.x + Random.Range(-1, 1), firePos.position.y + i/2);
+            bullet.transform.position = new Vector3(firePos.position.x + Random.Range(-1, 1), firePos.position.y + i/2);
             // The float overload includes both ends, so the scale lies between 0.3 and 1.
-            b.transform.localScale = Vector3.one * Random.Range(0.3f, 1);
-            b.GetComponent<Bullet>().setDirection(firePos.up);
+            bullet.transform.localScale = Vector3.one * Random.Range(0.3f, 1);
+            bullet.GetComponent<Bullet>().setDirection(firePos.up);
             
             // Bullets in a burst are 0.4 seconds apart, so a burst of 5 lasts about 1.6 seconds.
             yield return new WaitForSeconds(0.4f);
